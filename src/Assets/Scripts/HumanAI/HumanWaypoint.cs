@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class HumanWaypoint : MonoBehaviour {
+    void OnDrawGizmos()
+    {
+        Gizmos.color = Color.red;
+    }
+}
