@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.SceneManagement;
-using GN;
 
 public class GameController : MonoBehaviour
 {
@@ -298,7 +297,7 @@ public class GameController : MonoBehaviour
     public void Win()
     {
         CcClass.post_show_inter(1, 1);
-        GBNHZshow.Instance.Show("win");
+        GBNHZshow.Show("win");
 
         bonus = (int)minutes;
 
