@@ -31,7 +31,7 @@ namespace UnityEngine
         /// <summary>Empties the world and the player's prefs, then loads scene 0, as the player starts.</summary>
         public static void Start()
         {
-            foreach (var go in objects) MarkDestroyed(go);
+            foreach (var go in objects.ToArray()) MarkDestroyed(go);
             objects.Clear(); registered.Clear(); coroutines.Clear(); invokes.Clear(); doomed.Clear();
             keysPressed.Clear(); keysDown.Clear();
             PlayerPrefs.DeleteAll();
@@ -51,13 +51,16 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key) => keysPressed.Add(key);
 
-        /// <summary>One frame of dt unscaled seconds.</summary>
-        public static void Frame(float dt = 0.02f)
+        /// <summary>One frame of dt unscaled seconds; a scene asked for in the frame before loads first.
+        /// input stands for the frame's input events (a touch, a contact), handled before Start and Update.</summary>
+        public static void Frame(float dt = 0.02f, Action input = null)
         {
+            if (pendingScene >= 0) Load(pendingScene);
             frameCount++;
             Time.Advance(dt);
             keysDown = keysPressed;
             keysPressed = new HashSet<KeyCode>();
+            input?.Invoke();
             RunStarts();
             float frameDelta = Time.deltaTime;
             fixedTime += frameDelta;
@@ -77,7 +80,6 @@ namespace UnityEngine
             StepCoroutines(true);
             for (int i = 0; i < doomed.Count; i++)
                 if (doomed[i].at <= Time.time) { var o = doomed[i].obj; doomed.RemoveAt(i--); Kill(o); }
-            if (pendingScene >= 0) Load(pendingScene);
         }
 
         static void Load(int index)

@@ -1,0 +1,212 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using static Scenery;
+
+// Scene 1: the level. The junkyard's three sites (parking, crane, crusher), the dumps, the tow truck,
+// the crane and the HUD, named as the scripts find them.
+public static class GameScene
+{
+    static readonly Vector3[] Sites = { new Vector3(60, 0, 0), new Vector3(0, 0, 60), new Vector3(-60, 0, 0) };
+
+    static GameObject CarPrefab(string name)
+    {
+        var car = Obj(name, tag: "Container");
+        car.Add<BoxCollider>(c => c.enabled = false);
+        car.Add<Rigidbody>(r => r.isKinematic = true);
+        car.Add<MeshRenderer>();
+        car.Add<CarCrasher>();
+        return Prefab(car);
+    }
+
+    static Transform[] CameraPoints(GameObject vehicle, float height)
+    {
+        vehicle.Add<CameraPoints>(p => p.points = new[]
+        {
+            Obj("CameraBehind", vehicle.transform, 0, height, -8).transform,
+            Obj("CameraCabin", vehicle.transform, 0, height / 2, 1).transform,
+            Obj("CameraSide", vehicle.transform, 8, height, 0).transform,
+        });
+        return vehicle.GetComponent<CameraPoints>().points;
+    }
+
+    static TruckModes.ControlValuesReq NoReq() =>
+        new TruckModes.ControlValuesReq { valueIndexes = new int[0], values = new float[0], sqrLimits = new float[0] };
+
+    public static void Build()
+    {
+        NewCanvas();
+        var gc = Obj("GAME_CONTROLLER").Add<GameController>();
+        gc.cars = MenuScene.CarNames.Select(CarPrefab).ToArray();
+
+        // the world
+        gc.startPosition = new[] { Obj("Start0"), Obj("Start1", null, 0, 0, -20), Obj("Start2", null, -20, 0, 0) };
+        gc.parking = new GameObject[3];
+        gc.cranePositions = new GameObject[3];
+        gc.crashers = new GameObject[3];
+        gc.autoTriggers = new GameObject[3];
+        gc.particles = new GameObject[3];
+        gc.dust = new GameObject[3];
+        gc.truckPositions = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            Vector3 s = Sites[i];
+            gc.parking[i] = Trigger("Parking" + i, "Parking", s.x, s.z, active: false);
+            gc.cranePositions[i] = Obj("CranePosition" + i, null, s.x + 10, 0, s.z + 10);
+            var crusher = Obj("Crusher" + i, null, s.x + 10, 0, s.z - 10);
+            crusher.Add<Animator>(a => a.enabled = false);
+            gc.crashers[i] = crusher;
+            gc.autoTriggers[i] = Trigger("CrushTrigger" + i, "Crash", 0, 0, crusher.transform, false);
+            gc.autoTriggers[i].Add<MeshRenderer>();
+            gc.particles[i] = Obj("Sparks" + i, crusher.transform, active: false);
+            gc.dust[i] = Obj("Dust" + i, crusher.transform, active: false);
+            gc.truckPositions[i] = Obj("TruckPosition" + i, null, s.x, 0, s.z - 20);
+        }
+        gc.parkingGroupGarbage = new[]
+        {
+            Trigger("Dump0", "Garbage", 200, 0, active: false),
+            Trigger("Dump1", "Garbage", 0, 200, active: false),
+            Trigger("Dump2", "Garbage", -200, 0, active: false),
+        };
+        Trigger("Water", "Water", 0, -300, size: 100).Add<WaterTrigger>();
+        gc.tube = Obj("Tube", null, 300, 0, 0);
+        gc.checkPoints = new GameObject[5];
+        for (int i = 0; i < 5; i++)
+        {
+            var point = Trigger("CheckPoint" + i, "CheckPoint", 300, 100 * i - 200, active: false);
+            point.Add<CheckPoint>(c =>
+            {
+                c.tubeObj = Obj("CheckPointTube" + i, point.transform);
+                c.containerObj = Obj("UnloadedContainer" + i, point.transform, active: false);
+                c.redCheck = Obj("RedCheck" + i, point.transform);
+            });
+            gc.checkPoints[i] = point;
+        }
+
+        // the tow truck
+        var truck = Obj("TowTruck", tag: "Player", active: false);
+        truck.layer = LayerMask.NameToLayer("Car");
+        truck.Add<BoxCollider>(c => c.size = new Vector3(3, 3, 8));
+        truck.Add<Rigidbody>();
+        truck.Add<RCCCarControllerV2>();
+        truck.Add<TriggerController>();
+        CameraPoints(truck, 4);
+        gc.inTruckPlace = Obj("CarPlace", truck.transform, 0, 1.5f, -1).transform;
+        gc.kuzovCar = Obj("Body", truck.transform, 0, 1, -2);
+        gc.garbage = Obj("Debris", gc.kuzovCar.transform, active: false);
+        gc.rotationObj = Obj("BodyTilted", truck.transform);
+        gc.rotationObj.transform.localRotation = Quaternion.Euler(-40, 0, 0);
+        gc.truckDust = Obj("TruckDust", truck.transform, active: false);
+        gc.truckParticle = Obj("TruckSparks", truck.transform, active: false);
+        var arrowHelper = Obj("ArrowHelper", truck.transform);
+        gc.AllTowTrucks = new[] { truck };
+
+        // the crane
+        var crane = Obj("ContainerShip", null, 70, 0, 10);
+        crane.Add<BoxCollider>(c => c.size = new Vector3(4, 4, 10));
+        crane.Add<Rigidbody>();
+        var craneCar = crane.Add<RCCCarControllerV2>(r => r.enabled = false);
+        CameraPoints(crane, 12);
+        var controls = crane.Add<TowTruckControls>(t => t.controlableParts = new TowTruckControls.ControlablePart[0]);
+        var tower = Obj("CraneTower", crane.transform, 0, 3, 0);
+        var arm = Obj("Arm", tower.transform, 0, 2, 0);
+        arm.transform.localRotation = Quaternion.Euler(45, 0, 0);
+        var magnet = Obj("Magnet", arm.transform, 0, 0, 10);
+        magnet.Add<BoxCollider>();
+        magnet.Add<hook>(h => h.helpBoneTransform = Obj("HelperBone", Obj("PseudoCargo", magnet.transform).transform).transform);
+        gc.ContainerShip = crane;
+        gc.hook = magnet.transform;
+
+        // the HUD
+        var rccCanvas = Ui("RCCCanvas");
+        rccCanvas.Add<Canvas>();
+        Host.Panels.Add(rccCanvas);
+        var rccUi = Ui("RCCController", rccCanvas.transform).Add<RCCUIController>();
+        gc.RccCanvas = rccCanvas;
+        var craneModes = crane.Add<TruckModes>(m =>
+        {
+            m.rccCarController = craneCar;
+            m.rcCanvas = rccCanvas;
+            m.towTruckControls = controls;
+            m.craneTower = tower.transform;
+            m.arm1 = arm.transform;
+            m.magnitTrigger = magnet;
+            m.Lengs = Obj("Lengs", crane.transform);
+            m.arrow = Obj("CraneArrow", crane.transform, 0, 6, 0).transform;
+            m.grabReq = NoReq();
+            m.movingToTruckReq = NoReq();
+            m.setToDefaultReq = NoReq();
+            m.parkingButton = m.commonControls = m.AfterGrabControls = m.FinalControls = new GameObject[0];
+        });
+
+        var ui = Obj("UIManager").Add<UIManager>();
+        ui.RCCCanvas = rccCanvas.GetComponent<Canvas>();
+        ui.rccUiController = rccUi;
+        ui.allTruckModes = new[] { craneModes };
+
+        var hud = Ui("HUD").transform;
+        gc.moneyText = Label("Money", "", hud);
+        gc.timerText = Label("Timer", "", hud);
+        ui.tutorialText = Label("Tutorial", "", hud);
+        gc.moneyReward = Label("MoneyReward", "+5", hud, false).gameObject;
+        gc.moneyReward.Add<TextCooldown>();
+        gc.barHealth = Bar("Health", hud);
+        gc.barFuel = Bar("Fuel", hud);
+        gc.arrowObj = Ui("Arrow", hud);
+        gc.arrowObj.Add<Image>(i => i.sprite = new Sprite { name = "arrow" });
+        gc.PTT = gc.arrowObj.Add<PointToTarget>(p => { p.tempArrow = arrowHelper; p.Truck = truck.transform; });
+
+        gc.btnChangeControl = Button("ChangeControl", hud, ui, "btnChangeControl", active: false);
+        gc.btnChangeWheel = Button("Drive", hud, ui, "btChangeDrive");
+        gc.btnCrash = Button("Crash", hud, gc, "btnDestroyCar", active: false);
+        gc.btnUp = Button("Dump", hud, gc, "UpKuzov", active: false);
+        Button("Rescue", hud, gc, "Rescue");
+
+        var radar = Ui("Radar", hud, 1150, 570).transform;
+        Obj("Map").Add<Map>(m =>
+        {
+            m.Kx = m.Ky = 0.5f;
+            m.RadarSqrRadius = 100 * 100;
+            m.CircleRadarRadius = 100;
+            m.BackGround = (RectTransform)Ui("RadarBackground", radar).transform;
+            m.PlayersMark = (RectTransform)Ui("PlayerMark", radar).transform;
+            m.PlayersMark.gameObject.Add<Image>(i => i.sprite = new Sprite { name = "player" });
+            m.objOnMap = Prefab(Ui("MapMark"));
+            m.objOnMap.Add<Image>();
+            m.objectsOnTheMap = new System.Collections.Generic.List<Map.ObjectOnTheMap>();
+        });
+
+        var joystickBase = Ui("JoystickBase", hud, 150, 150);
+        gc.joyRotateCabin = Ui("Knob", joystickBase.transform, active: false);
+        gc.joy = gc.joyRotateCabin.Add<Joystick1>();
+        gc.holderSlider = Ui("ArmSlider", hud, active: false);
+        gc.holder_slider = gc.holderSlider.Add<Slider>();
+
+        var pause = Panel("PausePanel", false);
+        Button("Pause", hud, gc, "BTN_Pause").Wire(gc, "SetTimeScale", "0").Wire(pause, "SetActive", "true");
+        Button("Resume", pause.transform, gc, "SetTimeScale", "1").Wire(pause, "SetActive", "false");
+        Button("PauseRestart", pause.transform, gc, "BTN_Restart");
+        Button("PauseMenu", pause.transform, gc, "BTN_BackToMenu");
+
+        gc.losePanel = Panel("LosePanel", false);
+        gc.loseFuel = Label("OutOfFuel", "Out of fuel", gc.losePanel.transform, false).gameObject;
+        gc.loseHealth = Label("Wrecked", "The truck is wrecked", gc.losePanel.transform, false).gameObject;
+        Button("LoseRestart", gc.losePanel.transform, gc, "BTN_Restart");
+        Button("LoseMenu", gc.losePanel.transform, gc, "BTN_BackToMenu");
+
+        gc.winPanel = Panel("WinPanel", false);
+        gc.winHeaderText = Label("WinHeader", "", gc.winPanel.transform);
+        gc.missionCopleteText = Label("MissionComplete", "", gc.winPanel.transform);
+        gc.rewardText = Label("Reward", "", gc.winPanel.transform);
+        Button("NextLevel", gc.winPanel.transform, gc, "NextLevel");
+        Button("WinMenu", gc.winPanel.transform, gc, "BTN_BackToMenu");
+
+        gc.loadingPanel = Panel("Loading", false);
+
+        var camera = Obj("Main Camera", tag: "MainCamera");
+        camera.Add<Camera>();
+        camera.Add<RCCCarCamera>(c => { c.distance = 8; c.height = 5.25f; });
+        camera.Add<CameraManager>();
+        gc.mainCamera = camera;
+    }
+}
