@@ -52,9 +52,11 @@ public static class GameScene
         {
             Vector3 s = Sites[i];
             gc.parking[i] = Trigger("Parking" + i, "Parking", s.x, s.z, active: false);
+            gc.parking[i].Add<MeshRenderer>();
             gc.cranePositions[i] = Obj("CranePosition" + i, null, s.x + 10, 0, s.z + 10);
             var crusher = Obj("Crusher" + i, null, s.x + 10, 0, s.z - 10);
             crusher.Add<Animator>(a => a.enabled = false);
+            crusher.Add<MeshRenderer>();
             gc.crashers[i] = crusher;
             gc.autoTriggers[i] = Trigger("CrushTrigger" + i, "Crash", 0, 0, crusher.transform, false);
             gc.autoTriggers[i].Add<MeshRenderer>();
@@ -68,6 +70,7 @@ public static class GameScene
             Trigger("Dump1", "Garbage", 0, 200, active: false),
             Trigger("Dump2", "Garbage", -200, 0, active: false),
         };
+        foreach (var dump in gc.parkingGroupGarbage) dump.Add<MeshRenderer>();
         Trigger("Water", "Water", 0, -300, size: 100).Add<WaterTrigger>();
         gc.tube = Obj("Tube", null, 300, 0, 0);
         gc.checkPoints = new GameObject[5];
@@ -93,7 +96,9 @@ public static class GameScene
         CameraPoints(truck, 4);
         gc.inTruckPlace = Obj("CarPlace", truck.transform, 0, 1.5f, -1).transform;
         gc.kuzovCar = Obj("Body", truck.transform, 0, 1, -2);
+        gc.kuzovCar.Add<MeshRenderer>();
         gc.garbage = Obj("Debris", gc.kuzovCar.transform, active: false);
+        gc.garbage.Add<MeshRenderer>();
         gc.rotationObj = Obj("BodyTilted", truck.transform);
         gc.rotationObj.transform.localRotation = Quaternion.Euler(-40, 0, 0);
         gc.truckDust = Obj("TruckDust", truck.transform, active: false);
@@ -109,7 +114,9 @@ public static class GameScene
         CameraPoints(crane, 12);
         var controls = crane.Add<TowTruckControls>(t => t.controlableParts = new TowTruckControls.ControlablePart[0]);
         var tower = Obj("CraneTower", crane.transform, 0, 3, 0);
+        tower.Add<MeshRenderer>();
         var arm = Obj("Arm", tower.transform, 0, 2, 0);
+        arm.Add<MeshRenderer>();
         arm.transform.localRotation = Quaternion.Euler(45, 0, 0);
         var magnet = Obj("Magnet", arm.transform, 0, 0, 10);
         magnet.Add<BoxCollider>();
@@ -179,6 +186,7 @@ public static class GameScene
         var joystickBase = Ui("JoystickBase", hud, 150, 150);
         gc.joyRotateCabin = Ui("Knob", joystickBase.transform, active: false);
         gc.joy = gc.joyRotateCabin.Add<Joystick1>();
+        gc.joyRotateCabin.Add<Image>(i => i.sprite = new Sprite { name = "knob" });
         gc.holderSlider = Ui("ArmSlider", hud, active: false);
         gc.holder_slider = gc.holderSlider.Add<Slider>();
 

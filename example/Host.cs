@@ -117,13 +117,17 @@ public static class Host
     /// <summary>The panels the scenes mark, shown by name.</summary>
     internal static readonly HashSet<GameObject> Panels = new HashSet<GameObject>();
 
-    /// <summary>The screen: the vehicle in control and the camera, then the UI from top to bottom.</summary>
+    /// <summary>The screen: the vehicle in control, the camera and what it can see (each object at its position, turned as against its parent), then the UI from top to bottom.</summary>
     public static void Show()
     {
         foreach (var player in GameObject.FindGameObjectsWithTag("Player"))
             Console.WriteLine("  Player " + player.name + " at " + player.transform.position);
         var camera = Camera.main?.GetComponent<RCCCarCamera>();
         if (camera != null && camera.enabled && camera.playerCar) Console.WriteLine("  Camera follows " + camera.playerCar.name);
+        foreach (var art in Engine.FindAll<MeshRenderer>())
+            if (art.enabled)
+                Console.WriteLine("  " + art.name + (art.transform.parent != null ? " on " + art.transform.parent.name : "")
+                    + " at " + art.transform.position + " turned " + art.transform.localRotation.eulerAngles);
         foreach (var canvas in Engine.FindAll<Canvas>())
             if (canvas.enabled && canvas.transform.parent == null) ShowUi(canvas.transform);
     }
@@ -139,6 +143,8 @@ public static class Host
         if (Panels.Contains(go)) Console.WriteLine("  [" + go.name + "]");
         if (go.GetComponent<Button>() != null) Console.WriteLine("  <" + go.name + ">");
         if (text != null) Console.WriteLine("  " + go.name + ": " + text.text.Replace("\n", " | "));
+        var slider = go.GetComponent<Slider>();
+        if (slider != null) Console.WriteLine("  " + go.name + ": " + slider.value.ToString("0.00"));
         if (image != null && image.type == Image.Type.Filled) Console.WriteLine("  " + go.name + ": " + Mathf.RoundToInt(image.fillAmount * 100) + "%");
         else if (image != null && image.sprite != null)
         {

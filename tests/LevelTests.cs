@@ -24,7 +24,9 @@ public class LevelTests
     public void TheHudCountsTimeAndFuelAndTheFuelsEndLoses()
     {
         Game.Level(("money", 7));
-        Game.Run("wait 64");
+        Game.Run("wait 59.6");
+        Assert.Equal("00 : 59", Game.Find<Text>("Timer").text);
+        Game.Run("wait 4.4");
         Assert.Equal("7", Game.Find<Text>("Money").text);
         Assert.Equal("01 : 04", Game.Find<Text>("Timer").text);
         Assert.Equal(68, Mathf.RoundToInt(Game.Find<Image>("Fuel").fillAmount * 100));

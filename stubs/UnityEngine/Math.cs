@@ -127,7 +127,7 @@ namespace UnityEngine
         static float Wrap(float a)
         {
             a %= 360f;
-            if (a < 0f) a += 360f;
+            if (a <= 0f) a += 360f;
             return a >= 359.9995f ? 0f : a;
         }
 

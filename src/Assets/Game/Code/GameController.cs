@@ -563,7 +563,7 @@ public class GameController : MonoBehaviour
         timeGame += Time.deltaTime;
 
         minutes = Mathf.Floor(timeGame / 60);
-        seconds = Mathf.RoundToInt(timeGame % 60);
+        seconds = Mathf.Floor(timeGame % 60);
 
         timerText.text = minutes.ToString("00") + " : " + seconds.ToString("00");
 
