@@ -33,11 +33,43 @@ public static class GameScene
     static TruckModes.ControlValuesReq NoReq() =>
         new TruckModes.ControlValuesReq { valueIndexes = new int[0], values = new float[0], sqrLimits = new float[0] };
 
+    /// <summary>A vehicle's crane (tower, arm, magnet) and its TruckModes.</summary>
+    static TruckModes Modes(GameObject vehicle, string tower, string arm, string magnet, GameObject rccCanvas, TowTruckControls controls)
+    {
+        var t = Obj(tower, vehicle.transform, 0, 3, 0);
+        t.Add<MeshRenderer>();
+        var a = Obj(arm, t.transform, 0, 2, 0);
+        a.transform.localRotation = Quaternion.Euler(45, 0, 0);
+        a.Add<MeshRenderer>();
+        var m = Obj(magnet, a.transform, 0, 0, 10);
+        m.Add<BoxCollider>();
+        return vehicle.Add<TruckModes>(x =>
+        {
+            x.rccCarController = vehicle.GetComponent<RCCCarControllerV2>();
+            x.rcCanvas = rccCanvas;
+            x.towTruckControls = controls;
+            x.craneTower = t.transform;
+            x.arm1 = a.transform;
+            x.magnitTrigger = m;
+            x.Lengs = Obj(tower + "Lengs", vehicle.transform);
+            x.arrow = Obj(tower + "Arrow", vehicle.transform, 0, 6, 0).transform;
+            x.grabReq = NoReq();
+            x.movingToTruckReq = NoReq();
+            x.setToDefaultReq = NoReq();
+            x.parkingButton = x.commonControls = x.AfterGrabControls = x.FinalControls = new GameObject[0];
+        });
+    }
+
     public static void Build()
     {
         NewCanvas();
         var gc = Obj("GAME_CONTROLLER").Add<GameController>();
         gc.cars = MenuScene.CarNames.Select(CarPrefab).ToArray();
+        var rccCanvas = Ui("RCCCanvas");
+        rccCanvas.Add<Canvas>();
+        Host.Panels.Add(rccCanvas);
+        var rccUi = Ui("RCCController", rccCanvas.transform).Add<RCCUIController>();
+        gc.RccCanvas = rccCanvas;
 
         // the world
         gc.startPosition = new[] { Obj("Start0"), Obj("Start1", null, 0, 0, -20), Obj("Start2", null, -20, 0, 0) };
@@ -77,6 +109,7 @@ public static class GameScene
         for (int i = 0; i < 5; i++)
         {
             var point = Trigger("CheckPoint" + i, "CheckPoint", 300, 100 * i - 200, active: false);
+            point.Add<MeshRenderer>();
             point.Add<CheckPoint>(c =>
             {
                 c.tubeObj = Obj("CheckPointTube" + i, point.transform);
@@ -104,47 +137,41 @@ public static class GameScene
         gc.truckDust = Obj("TruckDust", truck.transform, active: false);
         gc.truckParticle = Obj("TruckSparks", truck.transform, active: false);
         var arrowHelper = Obj("ArrowHelper", truck.transform);
+        Obj("TruckIcon", truck.transform, 0, 10, 0).Add<MapPoint>(p => { Set(p, "staticX", 90f); Set(p, "staticZ", 0f); });
         gc.AllTowTrucks = new[] { truck };
+        var truckModes = Modes(truck, "TruckCrane", "TruckBoom", "TruckMagnet", rccCanvas, null);
 
         // the crane
-        var crane = Obj("ContainerShip", null, 70, 0, 10);
+        var crane = Obj("ContainerShip", null, 70, 0, 10, "Car");
         crane.Add<BoxCollider>(c => c.size = new Vector3(4, 4, 10));
         crane.Add<Rigidbody>();
         var craneCar = crane.Add<RCCCarControllerV2>(r => r.enabled = false);
         CameraPoints(crane, 12);
         var controls = crane.Add<TowTruckControls>(t => t.controlableParts = new TowTruckControls.ControlablePart[0]);
-        var tower = Obj("CraneTower", crane.transform, 0, 3, 0);
-        tower.Add<MeshRenderer>();
-        var arm = Obj("Arm", tower.transform, 0, 2, 0);
-        arm.Add<MeshRenderer>();
-        arm.transform.localRotation = Quaternion.Euler(45, 0, 0);
-        var magnet = Obj("Magnet", arm.transform, 0, 0, 10);
-        magnet.Add<BoxCollider>();
+        var craneModes = Modes(crane, "CraneTower", "Arm", "Magnet", rccCanvas, controls);
+        var magnet = craneModes.magnitTrigger;
         magnet.Add<hook>(h => h.helpBoneTransform = Obj("HelperBone", Obj("PseudoCargo", magnet.transform).transform).transform);
         gc.ContainerShip = crane;
         gc.hook = magnet.transform;
 
+        // the container mode: the container to load, the ship's own one, the port
+        var cargo = Obj("Cargo", null, 80, 0, 30, "Container");
+        cargo.Add<BoxCollider>();
+        cargo.Add<MeshRenderer>();
+        cargo.Add<Container>(c => c.floor = true);
+        gc.Container = Obj("ShipContainer", crane.transform, 0, 3, -2, active: false);
+        gc.Container.Add<BoxCollider>();
+        gc.Container.Add<MeshRenderer>();
+        gc.Container.Add<Container>();
+        gc.chargeTrigger = Trigger("Charge", "Charge", 80, 20);
+        Trigger("UploadHere", "UploadHere", 90, 30);
+        Trigger("UnloadHere", "UnloadHere", -100, -100, size: 20);
+        Trigger("Blowout", "Blowout", 300, 300, size: 40);
+        gc.finishPoint = Trigger("Port", "Finish", 600, 0, active: false, size: 40);
+        gc.finishPoint.Add<MeshRenderer>();
+        Obj("RadarCamera", null, 0, 100, 0).Add<SmoothOnlyFollow>(f => { f.target = truck.transform; f.mult = 2; });
+
         // the HUD
-        var rccCanvas = Ui("RCCCanvas");
-        rccCanvas.Add<Canvas>();
-        Host.Panels.Add(rccCanvas);
-        var rccUi = Ui("RCCController", rccCanvas.transform).Add<RCCUIController>();
-        gc.RccCanvas = rccCanvas;
-        var craneModes = crane.Add<TruckModes>(m =>
-        {
-            m.rccCarController = craneCar;
-            m.rcCanvas = rccCanvas;
-            m.towTruckControls = controls;
-            m.craneTower = tower.transform;
-            m.arm1 = arm.transform;
-            m.magnitTrigger = magnet;
-            m.Lengs = Obj("Lengs", crane.transform);
-            m.arrow = Obj("CraneArrow", crane.transform, 0, 6, 0).transform;
-            m.grabReq = NoReq();
-            m.movingToTruckReq = NoReq();
-            m.setToDefaultReq = NoReq();
-            m.parkingButton = m.commonControls = m.AfterGrabControls = m.FinalControls = new GameObject[0];
-        });
 
         var ui = Obj("UIManager").Add<UIManager>();
         ui.RCCCanvas = rccCanvas.GetComponent<Canvas>();
@@ -176,11 +203,17 @@ public static class GameScene
             m.RadarSqrRadius = 100 * 100;
             m.CircleRadarRadius = 100;
             m.BackGround = (RectTransform)Ui("RadarBackground", radar).transform;
+            m.BackGround.gameObject.Add<Image>(i => i.sprite = new Sprite { name = "radar" });
             m.PlayersMark = (RectTransform)Ui("PlayerMark", radar).transform;
             m.PlayersMark.gameObject.Add<Image>(i => i.sprite = new Sprite { name = "player" });
             m.objOnMap = Prefab(Ui("MapMark"));
             m.objOnMap.Add<Image>();
-            m.objectsOnTheMap = new System.Collections.Generic.List<Map.ObjectOnTheMap>();
+            m.objectsOnTheMap = gc.crashers.Select(c =>
+            {
+                var mark = Ui("Mark" + c.name, m.BackGround);
+                mark.Add<Image>(i => i.sprite = new Sprite { name = "junkyard" });
+                return new Map.ObjectOnTheMap { MapGO = mark, MapTr = (RectTransform)mark.transform, WorldGO = c, WorldTr = c.transform };
+            }).ToList();
         });
 
         var joystickBase = Ui("JoystickBase", hud, 150, 150);
@@ -214,7 +247,7 @@ public static class GameScene
         var camera = Obj("Main Camera", tag: "MainCamera");
         camera.Add<Camera>();
         camera.Add<RCCCarCamera>(c => { c.distance = 8; c.height = 5.25f; });
-        camera.Add<CameraManager>();
+        Button("ChangeCamera", hud, camera.Add<CameraManager>(), "BTN_ChangeCamera");
         gc.mainCamera = camera;
     }
 }
