@@ -60,6 +60,44 @@ public static class GameScene
         });
     }
 
+    static TowTruckControls.ControlablePart Part(string name, Transform parent, string axis, bool rotation, Vector3 a, Vector3 b,
+        int[] dependsOn = null, float[] dependValues = null, int copyFrom = -1)
+    {
+        var part = Obj(name, parent);
+        part.Add<MeshRenderer>();
+        Transform limitA = Obj(name + "A", parent).transform, limitB = Obj(name + "B", parent).transform;
+        if (rotation) { limitA.localRotation = Quaternion.Euler(a); limitB.localRotation = Quaternion.Euler(b); }
+        else { limitA.localPosition = a; limitB.localPosition = b; }
+        return new TowTruckControls.ControlablePart
+        {
+            name = name, axis = axis, part = part.transform, limitA = limitA, limitB = limitB, isRotation = rotation,
+            speedMultiplier = 0.5f, copyValue = copyFrom >= 0, copyValueFrom = copyFrom < 0 ? 0 : copyFrom,
+            dependsOn = dependsOn ?? new int[0], dependValues = dependValues ?? new float[0],
+        };
+    }
+
+    static TruckModes.ControlValuesReq Req(int[] indexes, float[] values, float[] limits = null) => new TruckModes.ControlValuesReq
+        { valueIndexes = indexes, values = values, customSqrLimits = limits != null, sqrLimits = limits ?? new float[0] };
+
+    static GameObject CrashedCar(float x, float z)
+    {
+        var root = Obj("CrashedCar", null, x, 0, z);
+        var wreck = Obj("Wreck", root.transform);
+        wreck.Add<BoxCollider>(c => c.size = new Vector3(2, 2, 4));
+        wreck.Add<MeshRenderer>();
+        var body = wreck.Add<Rigidbody>(r => r.isKinematic = true);
+        var good = Trigger("GoodPosition", "GoodPosition", 0, 10, root.transform);
+        var alternate = Trigger("GoodPositionAlternate", "GoodPositionAlternate", 0, -10, root.transform);
+        alternate.transform.localRotation = Quaternion.Euler(0, 180, 0);
+        root.Add<GrabableCar>(g =>
+        {
+            g.carTr = wreck.transform;
+            g.carRb = body;
+            g.parkingPositions = new[] { new GrabableCar.ParkingPositions { positions = new[] { good, alternate } } };
+        });
+        return root;
+    }
+
     public static void Build()
     {
         NewCanvas();
@@ -139,7 +177,11 @@ public static class GameScene
         var arrowHelper = Obj("ArrowHelper", truck.transform);
         Obj("TruckIcon", truck.transform, 0, 10, 0).Add<MapPoint>(p => { Set(p, "staticX", 90f); Set(p, "staticZ", 0f); });
         gc.AllTowTrucks = new[] { truck };
-        var truckModes = Modes(truck, "TruckCrane", "TruckBoom", "TruckMagnet", rccCanvas, null);
+        var lift = truck.Add<TowTruckControls>(t => t.controlableParts = new[] { Part("Lift", truck.transform, "Lift", false, new Vector3(0, 1, -4), new Vector3(0, 0, -7)) });
+        var truckModes = Modes(truck, "TruckCrane", "TruckBoom", "TruckMagnet", rccCanvas, lift);
+        truckModes.checkMeInUpdate = false;
+        truckModes.grabReq = Req(new[] { 0 }, new[] { 1f });
+        truckModes.movingToTruckReq = truckModes.setToDefaultReq = Req(new[] { 0 }, new[] { 0f });
 
         // the crane
         var crane = Obj("ContainerShip", null, 70, 0, 10, "Car");
@@ -147,8 +189,23 @@ public static class GameScene
         crane.Add<Rigidbody>();
         var craneCar = crane.Add<RCCCarControllerV2>(r => r.enabled = false);
         CameraPoints(crane, 12);
-        var controls = crane.Add<TowTruckControls>(t => t.controlableParts = new TowTruckControls.ControlablePart[0]);
+        var platform = Part("Platform", crane.transform, "Platform", false, new Vector3(0, 1, -3), new Vector3(0, 1, -9), new[] { 0 }, new[] { 0f });
+        var controls = crane.Add<TowTruckControls>(t => t.controlableParts = new[]
+        {
+            Part("Boom", crane.transform, "Boom", true, Vector3.zero, new Vector3(-30, 0, 0)),
+            platform,
+            Part("PlatformRail", crane.transform, "", false, new Vector3(0, 0.5f, -3), new Vector3(0, 0.5f, -9), copyFrom: 1),
+        });
         var craneModes = Modes(crane, "CraneTower", "Arm", "Magnet", rccCanvas, controls);
+        craneModes.grabReq = Req(new[] { 1 }, new[] { 1f });
+        craneModes.movingToTruckReq = Req(new[] { 0, 1 }, new[] { 0f, 0f }, new[] { 0.05f, 0.05f });
+        craneModes.AlternateTruckModes = truckModes;
+        craneModes.useRope = craneModes.rotateOnRope = true;
+        craneModes.ropeSpeed = 5;
+        craneModes.carOnPlatformPosition = Obj("CarOnPlatform", platform.part, 0, 1, 0).transform;
+        craneModes.defaultHookPosition = Obj("HookRest", crane.transform, 0, 4, -3).transform;
+        craneModes.hook = Obj("RopeHook", craneModes.defaultHookPosition).transform;
+        Obj("RopeLine", crane.transform, 0, 4, -3).Add<Rope>(r => { r.target = craneModes.hook; r.lengthMultiplier = 1; });
         var magnet = craneModes.magnitTrigger;
         magnet.Add<hook>(h => h.helpBoneTransform = Obj("HelperBone", Obj("PseudoCargo", magnet.transform).transform).transform);
         gc.ContainerShip = crane;
@@ -169,6 +226,12 @@ public static class GameScene
         Trigger("Blowout", "Blowout", 300, 300, size: 40);
         gc.finishPoint = Trigger("Port", "Finish", 600, 0, active: false, size: 40);
         gc.finishPoint.Add<MeshRenderer>();
+        // the tow delivery: a crashed car, the places new ones come at, their prefab
+        var crashedCar = CrashedCar(150, -150);
+        gc.crashedCarPrefabs = new[] { Prefab(CrashedCar(0, 0)) };
+        gc.crashedCarSpawnPoints = new[] { new Vector3(150, 0, -150), new Vector3(-150, 0, 150), new Vector3(250, 0, 250), new Vector3(20, 0, 30) }
+            .Select((p, i) => Obj("CarSpawn" + i, null, p.x, p.y, p.z).transform).ToArray();
+        gc.carOnMap = new Sprite { name = "car" };
         Obj("RadarCamera", null, 0, 100, 0).Add<SmoothOnlyFollow>(f => { f.target = truck.transform; f.mult = 2; });
 
         // the HUD
@@ -177,6 +240,17 @@ public static class GameScene
         ui.RCCCanvas = rccCanvas.GetComponent<Canvas>();
         ui.rccUiController = rccUi;
         ui.allTruckModes = new[] { craneModes };
+        var tow = Ui("TowButtons").transform;
+        craneModes.parkingButton = new[] { Button("Parking", tow, ui, "BTN_StartParking", active: false) };
+        truckModes.parkingButton = new[] { Button("AlternateParking", tow, ui, "BTN_AlternateStartParking", active: false) };
+        craneModes.commonControls = new[] { Panel("PlatformControls", false, tow) };
+        truckModes.commonControls = new[] { Panel("LiftControls", false, tow) };
+        ui.grabCarButton = Button("Grab", tow, ui, "BTN_GrabTheCar", active: false);
+        ui.ropeButton = Button("Rope", tow, ui, "BTN_Rope", active: false);
+        ui.driveButton = Button("DriveAway", tow, ui, "BTN_Drive", active: false);
+        ui.unloadCarButton = Button("Unload", tow, ui, "BTN_Unload", active: false);
+        var reward = Label("DeliveryReward", "", tow, false);
+        gc.deliveryRewardText = reward.gameObject.Add<FlyingText>(f => { f.myRect = (RectTransform)reward.transform; f.txt = reward; f.PosTo = new Vector2(0, 100); });
 
         var hud = Ui("HUD").transform;
         gc.moneyText = Label("Money", "", hud);
@@ -208,10 +282,10 @@ public static class GameScene
             m.PlayersMark.gameObject.Add<Image>(i => i.sprite = new Sprite { name = "player" });
             m.objOnMap = Prefab(Ui("MapMark"));
             m.objOnMap.Add<Image>();
-            m.objectsOnTheMap = gc.crashers.Select(c =>
+            m.objectsOnTheMap = gc.crashers.Append(crashedCar).Select(c =>
             {
                 var mark = Ui("Mark" + c.name, m.BackGround);
-                mark.Add<Image>(i => i.sprite = new Sprite { name = "junkyard" });
+                mark.Add<Image>(i => i.sprite = c == crashedCar ? gc.carOnMap : new Sprite { name = "junkyard" });
                 return new Map.ObjectOnTheMap { MapGO = mark, MapTr = (RectTransform)mark.transform, WorldGO = c, WorldTr = c.transform };
             }).ToList();
         });

@@ -126,6 +126,8 @@ public class TruckModes : MonoBehaviour
 
     void Update()
     {
+        if (checkMeInUpdate) StateCheck();
+        if (checkMeInUpdate && AlternateTruckModes) AlternateTruckModes.StateCheck();
         arrow.LookAt(GameController.Instance.tube.GetComponent<Transform>());
         if (!GameController.Instance.holder_slider_pressed)
         {
