@@ -79,21 +79,18 @@ public class DeliveryTests
     [Fact]
     public void RequirementsMatchWithinAHundredthOrTheirOwnLimits()
     {
+        bool Shows(string button, float platform)
+        {
+            Parts[1].currentValue = platform;
+            Game.Run("wait 0.02");
+            return Find(button) != null;
+        }
         ParkedAtTheCar();
-        Parts[1].currentValue = 0.98f;
-        Game.Run("wait 0.02");
-        Assert.Null(Find("Grab"));
-        Parts[1].currentValue = 0.995f;
-        Game.Run("wait 0.02");
-        Assert.NotNull(Find("Grab"));
-
+        Assert.False(Shows("Grab", 0.98f));
+        Assert.True(Shows("Grab", 0.995f));
         Game.Run("click Grab", "send UIManager BTN_Rope_Down", "wait 4");
-        Parts[1].currentValue = 0.06f;
-        Game.Run("wait 0.02");
-        Assert.Null(Find("DriveAway"));
-        Parts[1].currentValue = 0.04f;
-        Game.Run("wait 0.02");
-        Assert.NotNull(Find("DriveAway"));
+        Assert.False(Shows("DriveAway", 0.06f));
+        Assert.True(Shows("DriveAway", 0.04f));
     }
 
     [Fact]
