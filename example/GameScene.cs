@@ -1,4 +1,6 @@
 using System.Linq;
+using Controllers;
+using Managers;
 using UnityEngine;
 using UnityEngine.UI;
 using static Scenery;
@@ -96,6 +98,60 @@ public static class GameScene
             g.parkingPositions = new[] { new GrabableCar.ParkingPositions { positions = new[] { good, alternate } } };
         });
         return root;
+    }
+
+    static Vector3 OnRing(int i, int count, float radius, float y = 0, float turn = 0)
+    {
+        float a = (360f * i / count + turn) * Mathf.Deg2Rad;
+        return new Vector3(radius * (float)System.Math.Sin(a), y, radius * (float)System.Math.Cos(a));
+    }
+
+    static GameObject[] Ring(string name, int count, float radius, float y = 0, float turn = 0, Transform parent = null)
+    {
+        return Enumerable.Range(0, count).Select(i =>
+        {
+            var p = OnRing(i, count, radius, y, turn);
+            var go = Trigger(name + i, name, p.x, p.z, parent, size: 4);
+            go.transform.localPosition = p;
+            go.layer = LayerMask.NameToLayer("Ignore Raycast");
+            return go;
+        }).ToArray();
+    }
+
+    static GameObject TrafficCar()
+    {
+        var car = Obj("TrafficCar");
+        car.layer = LayerMask.NameToLayer("Car");
+        car.Add<BoxCollider>(c => c.size = new Vector3(2, 2, 4));
+        car.Add<MeshRenderer>();
+        car.Add<Rigidbody>();
+        var rcc = car.Add<RCCCarControllerV2>();
+        WheelCollider Wheel(string name, float x, float z) => Obj(name, Obj(name + "Mount", car.transform, x, 0, z).transform).Add<WheelCollider>();
+        rcc.FrontLeftWheelCollider = Wheel("FrontLeftWheel", -1, 1.5f);
+        rcc.FrontRightWheelCollider = Wheel("FrontRightWheel", 1, 1.5f);
+        rcc.RearLeftWheelCollider = Wheel("RearLeftWheel", -1, -1.5f);
+        rcc.RearRightWheelCollider = Wheel("RearRightWheel", 1, -1.5f);
+        var models = Obj("WheelModels", car.transform);
+        rcc.FrontLeftWheelTransform = Obj("FrontLeftModel", models.transform).transform;
+        rcc.FrontRightWheelTransform = Obj("FrontRightModel", models.transform).transform;
+        rcc.RearLeftWheelTransform = Obj("RearLeftModel", models.transform).transform;
+        rcc.RearRightWheelTransform = Obj("RearRightModel", models.transform).transform;
+        Obj("COM", car.transform, 0, 0.3f, 0);
+        var exhaust = Obj("Exhaust", car.transform, 0, 0.5f, -2);
+        car.Add<CarController>(c => Set(c, "exhaust", exhaust));
+        return Prefab(car);
+    }
+
+    static GameObject Bot(Transform waypoint)
+    {
+        var bot = Obj("CarBot", null, waypoint.position.x, waypoint.position.y, waypoint.position.z, "CanDamage");
+        bot.Add<BoxCollider>(c => c.size = new Vector3(2, 2, 4));
+        bot.Add<MeshRenderer>();
+        bot.Add<UnityEngine.AI.NavMeshAgent>();
+        bot.Add<Car>(c => c.current_wp = waypoint);
+        bot.Add<CriminalStats>(c => c.MyTube = Obj("BotTube", bot.transform, 0, 3, 0));
+        bot.Add<RespawnFromUnderwater>();
+        return bot;
     }
 
     public static void Build()
@@ -232,6 +288,46 @@ public static class GameScene
         gc.crashedCarSpawnPoints = new[] { new Vector3(150, 0, -150), new Vector3(-150, 0, 150), new Vector3(250, 0, 250), new Vector3(20, 0, 30) }
             .Select((p, i) => Obj("CarSpawn" + i, null, p.x, p.y, p.z).transform).ToArray();
         gc.carOnMap = new Sprite { name = "car" };
+        // city traffic and pedestrians around the start, NPC bots on the raised ring road
+        var waypoints = Obj("Waypoints");
+        var roads = Ring("Waypoint", 8, 100, parent: waypoints.transform).Select(w => w.Add<Waypoint>()).ToArray();
+        for (int i = 0; i < roads.Length; i++) roads[i].neighbours = new[] { roads[(i + 1) % roads.Length] };
+        var parkPlaces = Obj("ParkPlaces");
+        Ring("ParkPlace", 4, 80, turn: 22.5f, parent: parkPlaces.transform);
+        var walks = Obj("HumanWaypoints");
+        foreach (var w in Ring("HumanWaypoint", 6, 50, parent: walks.transform)) w.Add<HumanWaypoint>();
+        var pedestrian = Obj("Pedestrian");
+        pedestrian.layer = LayerMask.NameToLayer("Human");
+        pedestrian.Add<BoxCollider>();
+        pedestrian.Add<MeshRenderer>();
+        pedestrian.Add<HumanController>();
+        pedestrian.GetComponent<Rigidbody>().isKinematic = true;
+        Obj("TrafficManager").Add<TrafficManager>(t =>
+        {
+            Set(t, "parkPlacesContainer", parkPlaces.transform);
+            Set(t, "waypointsContainer", waypoints.transform);
+            Set(t, "humanWaypointsContainer", walks.transform);
+            Set(t, "carPrefabs", new[] { TrafficCar() });
+            Set(t, "humanPrefabs", new[] { Prefab(pedestrian) });
+            Set(t, "maxMovingCars", 3);
+            Set(t, "maxParkedCars", 2);
+            Set(t, "maxHumans", 2);
+            Set(t, "spawnDistanceMin", 60f);
+            Set(t, "spawnDistanceMax", 150f);
+            Set(t, "spawnHumanDistanceMin", 30f);
+            Set(t, "spawnHumanDistanceMax", 100f);
+            Set(t, "destroyDistance", 250f);
+        });
+        var ring = Ring("WP", 6, 120, 50);
+        for (int i = 0; i < ring.Length; i++)
+            ring[i].Add<WP>(w => { w.next_wps = new System.Collections.Generic.List<Transform> { ring[(i + 1) % 6].transform }; w.prev_wps = new[] { ring[(i + 5) % 6].transform }; });
+        Bot(ring[0].transform);
+        Obj("Traffic").Add<Traffic>(t => { t.wp = ring.Select(w => w.GetComponent<WP>()).ToArray(); t.CriminalPrefab = new[] { Prefab(Bot(ring[0].transform)) }; });
+        var brakeZone = Trigger("BrakeZone", "BrakeZone", OnRing(3, 6, 120).x, OnRing(3, 6, 120).z, size: 20);
+        brakeZone.transform.position = OnRing(3, 6, 120, 50);
+        brakeZone.layer = LayerMask.NameToLayer("Ignore Raycast");
+        brakeZone.Add<breakzone>();
+
         Obj("RadarCamera", null, 0, 100, 0).Add<SmoothOnlyFollow>(f => { f.target = truck.transform; f.mult = 2; });
 
         // the HUD

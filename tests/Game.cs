@@ -33,6 +33,10 @@ public static class Game
 
     public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
+    /// <summary>A private field, as the inspector shows it.</summary>
+    public static T Private<T>(object target, string field) =>
+        (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+
     static string Capture(Action action)
     {
         var output = new StringWriter();

@@ -108,6 +108,7 @@ public class HumanController : MonoBehaviour
         }
         rigid.isKinematic = false;
         rigid.velocity = velocity;
+        StartCoroutine(DeathCoroutine());
     }
 
     

@@ -117,6 +117,7 @@ namespace Managers
                 {
                     SpawnParkedCar();
                 }
+                if (humansParentTransform.childCount < maxHumans) SpawnHuman();
 
                 yield return new WaitForSeconds(spawnDelay);
             }
