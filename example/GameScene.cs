@@ -88,6 +88,7 @@ public static class GameScene
         wreck.Add<BoxCollider>(c => c.size = new Vector3(2, 2, 4));
         wreck.Add<MeshRenderer>();
         var body = wreck.Add<Rigidbody>(r => r.isKinematic = true);
+        wreck.Add<HingeJoint>();
         var good = Trigger("GoodPosition", "GoodPosition", 0, 10, root.transform);
         var alternate = Trigger("GoodPositionAlternate", "GoodPositionAlternate", 0, -10, root.transform);
         alternate.transform.localRotation = Quaternion.Euler(0, 180, 0);
@@ -232,6 +233,8 @@ public static class GameScene
         gc.truckParticle = Obj("TruckSparks", truck.transform, active: false);
         var arrowHelper = Obj("ArrowHelper", truck.transform);
         Obj("TruckIcon", truck.transform, 0, 10, 0).Add<MapPoint>(p => { Set(p, "staticX", 90f); Set(p, "staticZ", 0f); });
+        var wheel = Obj("TruckWheel", truck.transform, 1.2f, 0.5f, 2).Add<WheelCollider>();
+        Obj("TruckWheelModel", truck.transform, 1.2f, 0.5f, 2).Add<WheelRotator>(w => w.wheelCollider = wheel);
         gc.AllTowTrucks = new[] { truck };
         var lift = truck.Add<TowTruckControls>(t => t.controlableParts = new[] { Part("Lift", truck.transform, "Lift", false, new Vector3(0, 1, -4), new Vector3(0, 0, -7)) });
         var truckModes = Modes(truck, "TruckCrane", "TruckBoom", "TruckMagnet", rccCanvas, lift);
@@ -284,6 +287,12 @@ public static class GameScene
         gc.finishPoint.Add<MeshRenderer>();
         // the tow delivery: a crashed car, the places new ones come at, their prefab
         var crashedCar = CrashedCar(150, -150);
+        crashedCar.Add<GrabTheCarByWheels>(g =>
+        {
+            g.joint = crashedCar.GetComponentInChildren<HingeJoint>();
+            g.towTruckGrabRB = truck.GetComponent<Rigidbody>();
+            g.towTruckGrabTransform = truck.transform;
+        });
         gc.crashedCarPrefabs = new[] { Prefab(CrashedCar(0, 0)) };
         gc.crashedCarSpawnPoints = new[] { new Vector3(150, 0, -150), new Vector3(-150, 0, 150), new Vector3(250, 0, 250), new Vector3(20, 0, 30) }
             .Select((p, i) => Obj("CarSpawn" + i, null, p.x, p.y, p.z).transform).ToArray();
@@ -398,6 +407,11 @@ public static class GameScene
         Button("Resume", pause.transform, gc, "SetTimeScale", "1").Wire(pause, "SetActive", "false");
         Button("PauseRestart", pause.transform, gc, "BTN_Restart");
         Button("PauseMenu", pause.transform, gc, "BTN_BackToMenu");
+        Button("NextScene", pause.transform, Obj("SceneSwaper").Add<SceneSwaper>(), "NextScene");
+        var flash = Obj("StartFlash", null, 0, 2, 0);
+        flash.Add<MeshRenderer>();
+        flash.Add<Explode>();
+        Obj("Initiate").Add<initiate>(i => i.prefab = new[] { Prefab(flash) });
 
         gc.losePanel = Panel("LosePanel", false);
         gc.loseFuel = Label("OutOfFuel", "Out of fuel", gc.losePanel.transform, false).gameObject;

@@ -152,12 +152,15 @@ public static class Host
             Console.WriteLine("  " + go.name + ": " + image.sprite.name + " at " + ((RectTransform)t).anchoredPosition + (Mathf.Abs(turn) > 0.5f ? " turned " + Mathf.RoundToInt(turn) + "°" : ""));
         }
         var cells = new List<string>();
+        int shown = 0;
         foreach (Transform child in ChildrenOf(t))
         {
+            if (!child.gameObject.activeSelf) continue;
+            shown++;
             var cell = child.GetComponent<Image>();
             if (cell != null && cell.sprite != null && child.childCount == 0 && child.name.StartsWith(go.name)) cells.Add(cell.sprite.name);
         }
-        if (cells.Count > 0 && cells.Count == t.childCount) { Console.WriteLine("  " + go.name + ": " + string.Join(" ", cells)); return; }
+        if (cells.Count > 0 && cells.Count == shown) { Console.WriteLine("  " + go.name + ": " + string.Join(" ", cells)); return; }
         foreach (Transform child in ChildrenOf(t)) ShowUi(child);
     }
 

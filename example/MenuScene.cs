@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using static Scenery;
 
 // Scene 0: the garage menu.
@@ -34,6 +35,58 @@ public static class MenuScene
         Button("Play", mission, menu, "Play");
         Button("Close", mission, mission.gameObject, "SetActive", "false");
 
-        menu.panelLoading = Panel("Loading", false);
+        var loading = Panel("Loading", false);
+        menu.panelLoading = loading;
+        Label("LoadingText", "", loading.transform).gameObject.Add<LoadingAnim>(a => a.texts = new[] { "Loading", "Loading.", "Loading..", "Loading..." });
+
+        var rate = Panel("RatePanel", false);
+        var rateAs = rate.Add<RateAs>();
+        rateAs.starsOn = new GameObject[5];
+        rateAs.starsOff = new GameObject[5];
+        for (int i = 0; i < 5; i++)
+        {
+            var star = Button("Star" + (i + 1), rate.transform, rateAs, "RateAsButton", (i + 1).ToString()).transform;
+            rateAs.starsOn[i] = Ui(star.name + "On", star, active: false);
+            rateAs.starsOn[i].Add<Image>(c => c.sprite = new Sprite { name = "star" });
+            rateAs.starsOff[i] = Ui(star.name + "Off", star);
+            rateAs.starsOff[i].Add<Image>(c => c.sprite = new Sprite { name = "empty" });
+        }
+        Button("CloseRate", rate.transform, rate, "SetActive", "false");
+        Button("Rate", main, rate, "SetActive", "true");
+
+        GameObject Link<T>(string name, float x, string method, System.Action<T> set = null) where T : Component
+        {
+            var go = Ui(name, main, x);
+            go.Add<Image>();
+            go.Add<UnityEngine.UI.Button>().onClick.AddPersistentListener(go.Add(set), method);
+            return go;
+        }
+        var links = new[]
+        {
+            Link<BtnUrl>("Privacy", 100, "OpenPolicy"),
+            Link<BtnUrl>("GamePage", 200, "OpenGameURL"),
+            Link<BtnUrl>("MoreGames", 300, "OpenGameURL", b => b.isMoreGames = true),
+            Link<ButtonYouTube>("YouTube", 400, "OpenUrlYouTube"),
+        };
+        Obj("Resizer").Add<Resizer>(r => r.btn = links);
+        Button("NextScene", main, Obj("SceneSwaper").Add<SceneSwaper>(), "NextScene");
+        var music = Obj("Music");
+        music.Add<MusicManager>(m => m.MusicSources = Enumerable.Range(0, 3).Select(i => Obj("Music" + i, music.transform, active: false)).ToArray());
+        foreach (var source in music.GetComponent<MusicManager>().MusicSources) source.Add<AudioSource>();
+
+        var ads = Panel("AdsTest", false);
+        ads.Add<TestAds>(t =>
+        {
+            Set(t, "loadingPanel", Panel("AdsLoading", false, ads.transform));
+            Set(t, "charText", Label("AdsStatus", "", ads.transform));
+            Set(t, "bookId", "characters");
+        });
+        Button("AdsRestart", ads.transform, ads.GetComponent<TestAds>(), "Restart");
+        Button("AdsReward", ads.transform, ads.GetComponent<TestAds>(), "Reward");
+        Button("AdsClose", ads.transform, ads, "SetActive", "false");
+        Button("OpenAdsTest", main, ads, "SetActive", "true");
+
+        var shade = Panel("Shade", false);
+        Obj("ShowHide").Add<ShowHide>(h => { h.menu = new[] { rate, mission.gameObject, ads }; h.btns = new[] { shade }; });
     }
 }

@@ -37,7 +37,7 @@ public static class Game
     public static T Private<T>(object target, string field) =>
         (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
 
-    static string Capture(Action action)
+    public static string Capture(Action action)
     {
         var output = new StringWriter();
         var console = Console.Out;

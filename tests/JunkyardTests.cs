@@ -57,6 +57,8 @@ public class JunkyardTests
         float before = tower.localRotation.eulerAngles.z;
         Game.Run("wait 0.2");
         Assert.Equal((before + 10 * 100 / 50f * 3) % 360, tower.localRotation.eulerAngles.z, 1);
+        Game.Run("drag Knob 1000 150");
+        Assert.Equal(0.08f * Screen.width, Find("Knob").transform.localPosition.x, 2);
         Game.Run("send Knob Up", "wait 0.5");
         Assert.Equal(0f, Game.Find<Joystick1>("Knob").input.magnitude, 1);
 
@@ -157,6 +159,7 @@ public class JunkyardTests
         int flagged = 0;
         for (int i = 0; i < 3; i++)
         {
+            GameController.Instance.isADS = false;
             Assert.Contains("post_show_inter(2, 1)", Game.Run("click Pause"));
             if (GameController.Instance.isADS) flagged++;
             Assert.Equal(0f, Time.timeScale);

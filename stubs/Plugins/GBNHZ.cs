@@ -2,6 +2,7 @@
 // an ad shown is printed, a load answers its listeners with false on the next frame, there is no
 // policy address and the cloud holds no sheets.
 using System;
+using System.Collections;
 using UnityEngine;
 
 public static class GBNHZshow
@@ -14,6 +15,9 @@ public static class GBNHZinit
     static event Action<bool> OnLoad;
     static Loader loader;
 
+    /// <summary>The privacy policy address the SDK's server would give; there is none here.</summary>
+    public static string PolicyUrl = string.Empty;
+
     public static void AddOnLoadListener(Action<bool> listener)
     {
         OnLoad += listener;
@@ -22,21 +26,22 @@ public static class GBNHZinit
             loader = new GameObject("GBNHZinit").AddComponent<Loader>();
             UnityEngine.Object.DontDestroyOnLoad(loader);
         }
-        loader.pending = true;
+        if (!loader.loading) loader.StartCoroutine(loader.Load());
     }
 
     public static void RemoveOnLoadListener(Action<bool> listener) => OnLoad -= listener;
 
-    public static string GetUrlPolicy() => string.Empty;
+    public static string GetUrlPolicy() => PolicyUrl;
 
     class Loader : MonoBehaviour
     {
-        public bool pending;
+        public bool loading;
 
-        void Update()
+        public IEnumerator Load()
         {
-            if (!pending) return;
-            pending = false;
+            loading = true;
+            yield return null;
+            loading = false;
             OnLoad?.Invoke(false);
         }
     }

@@ -34,7 +34,7 @@ public class TestAds : MonoBehaviour {
 		GBNHZinit.AddOnLoadListener(OnAdsLoad);
 	}
 
-	void OnDesable()
+	void OnDisable()
 	{
 		GBNHZinit.RemoveOnLoadListener(OnAdsLoad);
 	}

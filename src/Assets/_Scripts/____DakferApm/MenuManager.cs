@@ -38,6 +38,7 @@ public class MenuManager : MonoBehaviour {
     public GameObject mainMenu;
     private void Awake()
     {
+        CcClass.CreateInstance();
         
         isWinExit = PlayerPrefs.GetInt("isWinExit",0);
         if(isWinExit == 1)
