@@ -39,8 +39,8 @@ public static class Host
     /// <summary>Runs one command; each but wait and show takes one frame, in which its input is handled.</summary>
     public static void Run(string line)
     {
-        var a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        if (a.Length == 0 || a[0].StartsWith("#")) return;
+        var a = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (a.Length == 0) return;
         Action input = null;
         try
         {
