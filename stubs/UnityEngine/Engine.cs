@@ -218,8 +218,7 @@ namespace UnityEngine
                 var result = m.Invoke(target, ps.Length == 0 ? null : new[] { Convert(argument, ps[0].ParameterType) });
                 if (result is IEnumerator routine && target is MonoBehaviour mb) StartCoroutine(mb, routine);
             }
-            catch (TargetInvocationException e) { LogException(e.InnerException); }
-            catch (ArgumentException e) { LogException(e); }
+            catch (Exception e) { LogException(e is TargetInvocationException t ? t.InnerException : e); }
             return true;
         }
 
