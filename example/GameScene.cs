@@ -21,7 +21,7 @@ public static class GameScene
         return Prefab(car);
     }
 
-    static Transform[] CameraPoints(GameObject vehicle, float height)
+    static void CameraPoints(GameObject vehicle, float height)
     {
         vehicle.Add<CameraPoints>(p => p.points = new[]
         {
@@ -29,7 +29,6 @@ public static class GameScene
             Obj("CameraCabin", vehicle.transform, 0, height / 2, 1).transform,
             Obj("CameraSide", vehicle.transform, 8, height, 0).transform,
         });
-        return vehicle.GetComponent<CameraPoints>().points;
     }
 
     static TruckModes.ControlValuesReq NoReq() =>
@@ -232,7 +231,7 @@ public static class GameScene
         gc.truckDust = Obj("TruckDust", truck.transform, active: false);
         gc.truckParticle = Obj("TruckSparks", truck.transform, active: false);
         var arrowHelper = Obj("ArrowHelper", truck.transform);
-        Obj("TruckIcon", truck.transform, 0, 10, 0).Add<MapPoint>(p => { Set(p, "staticX", 90f); Set(p, "staticZ", 0f); });
+        Obj("TruckIcon", truck.transform, 0, 10, 0).Add<MapPoint>(p => Set(p, "staticX", 90f));
         var wheel = Obj("TruckWheel", truck.transform, 1.2f, 0.5f, 2).Add<WheelCollider>();
         Obj("TruckWheelModel", truck.transform, 1.2f, 0.5f, 2).Add<WheelRotator>(w => w.wheelCollider = wheel);
         gc.AllTowTrucks = new[] { truck };
@@ -246,7 +245,7 @@ public static class GameScene
         var crane = Obj("ContainerShip", null, 70, 0, 10, "Car");
         crane.Add<BoxCollider>(c => c.size = new Vector3(4, 4, 10));
         crane.Add<Rigidbody>();
-        var craneCar = crane.Add<RCCCarControllerV2>(r => r.enabled = false);
+        crane.Add<RCCCarControllerV2>(r => r.enabled = false);
         CameraPoints(crane, 12);
         var platform = Part("Platform", crane.transform, "Platform", false, new Vector3(0, 1, -3), new Vector3(0, 1, -9), new[] { 0 }, new[] { 0f });
         var controls = crane.Add<TowTruckControls>(t => t.controlableParts = new[]
