@@ -45,7 +45,6 @@ namespace UnityEngine
         /// <summary>Takes an object the builder made out of the scene: it becomes a prefab.</summary>
         public static void Prefab(GameObject go)
         {
-            go.prefab = true;
             foreach (var t in go.GetComponentsInChildren<Transform>(true)) { registered.Remove(t.gameObject); objects.Remove(t.gameObject); }
         }
 

@@ -47,7 +47,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool persistent;
-        internal bool prefab;
         bool active = true;
 
         public string tag = "Untagged";
@@ -65,7 +64,7 @@ namespace UnityEngine
         public Transform transform => (Transform)components[0];
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        internal bool inScene => !destroyed && !transform.root.gameObject.prefab && Engine.IsRegistered(transform.root.gameObject);
+        internal bool inScene => !destroyed && Engine.IsRegistered(this);
 
         public void SetActive(bool value)
         {
