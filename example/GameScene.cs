@@ -231,7 +231,9 @@ public static class GameScene
         gc.truckDust = Obj("TruckDust", truck.transform, active: false);
         gc.truckParticle = Obj("TruckSparks", truck.transform, active: false);
         var arrowHelper = Obj("ArrowHelper", truck.transform);
-        Obj("TruckIcon", truck.transform, 0, 10, 0).Add<MapPoint>(p => Set(p, "staticX", 90f));
+        var truckIcon = Obj("TruckIcon", truck.transform, 0, 10, 0);
+        truckIcon.Add<MeshRenderer>();
+        truckIcon.Add<MapPoint>(p => Set(p, "staticX", 90f));
         var wheel = Obj("TruckWheel", truck.transform, 1.2f, 0.5f, 2).Add<WheelCollider>();
         Obj("TruckWheelModel", truck.transform, 1.2f, 0.5f, 2).Add<WheelRotator>(w => w.wheelCollider = wheel);
         gc.AllTowTrucks = new[] { truck };
@@ -263,7 +265,9 @@ public static class GameScene
         craneModes.carOnPlatformPosition = Obj("CarOnPlatform", platform.part, 0, 1, 0).transform;
         craneModes.defaultHookPosition = Obj("HookRest", crane.transform, 0, 4, -3).transform;
         craneModes.hook = Obj("RopeHook", craneModes.defaultHookPosition).transform;
-        Obj("RopeLine", crane.transform, 0, 4, -3).Add<Rope>(r => { r.target = craneModes.hook; r.lengthMultiplier = 1; });
+        var ropeLine = Obj("RopeLine", crane.transform, 0, 4, -3);
+        ropeLine.Add<MeshRenderer>();
+        ropeLine.Add<Rope>(r => { r.target = craneModes.hook; r.lengthMultiplier = 1; });
         var magnet = craneModes.magnitTrigger;
         magnet.Add<hook>(h => h.helpBoneTransform = Obj("HelperBone", Obj("PseudoCargo", magnet.transform).transform).transform);
         gc.ContainerShip = crane;
@@ -368,9 +372,10 @@ public static class GameScene
         gc.arrowObj.Add<Image>(i => i.sprite = new Sprite { name = "arrow" });
         gc.PTT = gc.arrowObj.Add<PointToTarget>(p => { p.tempArrow = arrowHelper; p.Truck = truck.transform; });
 
-        gc.btnChangeControl = Button("ChangeControl", hud, ui, "btnChangeControl", active: false);
-        gc.btnChangeWheel = Button("Drive", hud, ui, "btChangeDrive");
-        gc.btnCrash = Button("Crash", hud, gc, "btnDestroyCar", active: false);
+        gc.btnChangeWheel = Button("Drive", hud, ui, "btChangeDrive", active: false);
+        gc.btnChangeControl = Button("ChangeControl", hud, ui, "btnChangeControl", active: false).Wire(gc.btnChangeWheel, "SetActive", "true");
+        gc.btnChangeWheel.Wire(gc.btnChangeWheel, "SetActive", "false").Wire(gc.btnChangeControl, "SetActive", "true");
+        gc.btnCrash = Button("Crash", hud, gc, "btnDestroyCar", active: false).Wire(gc.btnChangeWheel, "SetActive", "false");
         gc.btnUp = Button("Dump", hud, gc, "UpKuzov", active: false);
         Button("Rescue", hud, gc, "Rescue");
 

@@ -41,6 +41,8 @@ public static class Host
     {
         var a = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (a.Length == 0) return;
+        // a scene asked for loads, and shows a frame, before the player can touch it
+        if (a[0] != "wait" && Engine.ScenePending) Engine.Frame();
         Action input = null;
         try
         {

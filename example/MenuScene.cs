@@ -33,7 +33,7 @@ public static class MenuScene
         menu.textMission = Label("Mission", "", mission);
         menu.textNameCar = Label("CarName", "", mission);
         Button("Play", mission, menu, "Play");
-        Button("Close", mission, mission.gameObject, "SetActive", "false");
+        Button("Close", mission, mission.gameObject, "SetActive", "false").Wire(main.gameObject, "SetActive", "true");
 
         var loading = Panel("Loading", false);
         menu.panelLoading = loading;
@@ -57,7 +57,7 @@ public static class MenuScene
         GameObject Link<T>(string name, float x, string method, System.Action<T> set = null) where T : Component
         {
             var go = Ui(name, main, x);
-            go.Add<Image>();
+            go.Add<Image>(i => i.sprite = new Sprite { name = "link" });
             go.Add<UnityEngine.UI.Button>().onClick.AddPersistentListener(go.Add(set), method);
             return go;
         }

@@ -101,6 +101,7 @@ public class ContainerCameraMapTests
         Assert.Equal(270f, Find("PlayerMark").transform.eulerAngles.z, 1);
         Assert.Equal(new Vector2(35, -5), ((RectTransform)Find("MarkCrusher0").transform).anchoredPosition);
         Assert.Equal(158.2f, Find("Arrow").transform.localRotation.eulerAngles.z, 1);
+        Assert.Contains("TruckIcon on TowTruck at (10.00, 10.00, 20.00) turned (", Game.Run("show"));
 
         Find("TowTruck").transform.rotation = Quaternion.Euler(0, 90, 30);
         Game.Run("wait 0.02");

@@ -31,6 +31,7 @@ public class JunkyardTests
         Assert.False(Game.Find<Canvas>("RCCCanvas").enabled);
         Assert.False(Game.Find<RCCCarControllerV2>("TowTruck").enabled);
         Assert.NotNull(Find("ChangeControl"));
+        Assert.Null(Find("Drive"));
         Assert.Null(Find("Parking0"));
         Assert.Null(Find("Arrow"));
         Assert.StartsWith("勾起 1990 Volga", Game.Find<Text>("Tutorial").text);
@@ -48,6 +49,7 @@ public class JunkyardTests
         Game.Run("enter TowTruck Parking0", "wait 1.1", "click ChangeControl", "wait 1.9");
         Assert.NotNull(Find("Magnet"));
         Assert.Null(Find("ChangeControl"));
+        Assert.NotNull(Find("Drive"));
         Assert.Null(Find("Knob"));
         Game.Run("wait 0.2");
         var tower = Find("CraneTower").transform;
@@ -76,6 +78,8 @@ public class JunkyardTests
         Assert.Equal(45f, arm.localRotation.eulerAngles.x, 2);
         Assert.Null(Find("Knob"));
         Assert.Null(Find("ArmSlider"));
+        Assert.Null(Find("Drive"));
+        Assert.NotNull(Find("ChangeControl"));
     }
 
     [Fact]
@@ -99,6 +103,7 @@ public class JunkyardTests
         Assert.Null(Find("Knob"));
 
         Game.Run("click Crash");
+        Assert.Null(Find("Drive"));
         Assert.Equal(10, GameController.Instance.money);
         Assert.Equal(3, GameController.Instance.stage);
         Assert.Null(Find("Volga(Clone)"));
@@ -145,6 +150,8 @@ public class JunkyardTests
         Assert.Equal("关卡 2", Game.Find<Text>("Mission").text);
         string car = MenuScene.CarNames[PlayerPrefs.GetInt("indexCar")];
         Assert.Equal(car + " " + PlayerPrefs.GetInt("yearCar"), Game.Find<Text>("CarName").text);
+        Game.Run("click Close", "click StartGame");
+        Assert.NotNull(Find("MainMenu"));
 
         Game.Run("click Play", "wait 0.1");
         Assert.Equal(2, GameController.Instance.numMission);
@@ -182,8 +189,8 @@ public class JunkyardTests
         Game.Run("click Pause", "click PauseRestart", "wait 0.02");
         Assert.Equal(1f, Time.timeScale);
         Assert.False(GameController.Instance.isShip);
-        Game.Run("click Pause", "click PauseMenu", "wait 0.02");
-        Assert.NotNull(Find("MainMenu"));
+        Game.Run("click Pause", "click PauseMenu", "click StartGame");
+        Assert.NotNull(Find("MissionWindow"));
         Assert.Equal(1f, Time.timeScale);
     }
 }

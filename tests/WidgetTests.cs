@@ -44,10 +44,10 @@ public class WidgetTests
     {
         Game.Start();
         Assert.Single(Enumerable.Range(0, 3), i => Find("Music" + i) != null);
-        Assert.Equal(100 * (1280 / 720f) / (4 / 3f), Find("Privacy").transform.position.x, 2);
+        Assert.Contains("Privacy: link at (133.33, 0.00)", Game.Run("show"));
         Screen.width = 960;
         Game.Run("key U");
-        Assert.Equal(100f, Find("Privacy").transform.position.x, 2);
+        Assert.Contains("Privacy: link at (100.00, 0.00)", Game.Run("show"));
         Assert.Null(Find("Shade"));
         Game.Run("click Rate");
         Assert.NotNull(Find("Shade"));
@@ -103,7 +103,7 @@ public class WidgetTests
         Game.Find<WheelCollider>("TruckWheel").rpm = 60;
         Game.Run("key T", "wait 0.48");
         Assert.Equal(6f, Find("RopeLine").transform.localScale.z, 3);
-        Assert.Equal(-1f, Find("RopeLine").transform.forward.z, 3);
+        Assert.Contains("RopeLine on ContainerShip at (70.00, 4.00, 7.00) turned (0.00, 180.00, 0.00)", Game.Run("show"));
         Assert.Equal(-1f, Find("TruckWheelModel").transform.forward.z, 3);
         Assert.Same(Find("TowTruck").GetComponent<Rigidbody>(), Find("Wreck").GetComponent<HingeJoint>().connectedBody);
 

@@ -50,6 +50,9 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key) => keysPressed.Add(key);
 
+        /// <summary>A scene was asked for and loads with the next frame.</summary>
+        public static bool ScenePending => pendingScene >= 0;
+
         /// <summary>One frame of dt unscaled seconds; a scene asked for in the frame before loads first.
         /// input stands for the frame's input events (a touch, a contact), handled before Start and Update.</summary>
         public static void Frame(float dt = 0.02f, Action input = null)
