@@ -97,6 +97,14 @@ public class TrafficTests
 
         Game.Run("enter " + car.name + " Waypoint0");
         Assert.Same(target.neighbours[0], Game.Private<Waypoint>(car, "currentWaypoint"));
+
+        obstacle.SetActive(false);
+        car.transform.position = new Vector3(-100, 1, -200);
+        car.transform.rotation = Quaternion.Euler(0, 45, 0);
+        car.EnableAi(true, Find("Waypoint4").GetComponent<Waypoint>());
+        rcc.RearLeftWheelCollider.motorTorque = 0;
+        Assert.False(Braking(5, "wait 1.1"));
+        Assert.True(rcc.RearLeftWheelCollider.motorTorque > 0);
     }
 
     [Fact]
@@ -137,7 +145,11 @@ public class TrafficTests
         var reached = Game.Private<Vector3?>(nav, "destination").Value;
         walker.transform.position = reached;
         Game.Run("wait 0.02");
-        Assert.NotEqual(reached, Game.Private<Vector3?>(nav, "destination").Value);
+        var next = Game.Private<Vector3?>(nav, "destination").Value;
+        Assert.NotEqual(reached, next);
+        walker.transform.position = next + (reached - next).normalized;
+        Game.Run("wait 1");
+        Assert.NotEqual(next, Game.Private<Vector3?>(nav, "destination").Value);
 
         walker.transform.rotation = Quaternion.Euler(0, 90, 0);
         var animator = walker.GetComponent<Animator>();

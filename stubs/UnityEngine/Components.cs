@@ -58,10 +58,11 @@ namespace UnityEngine
 
     public static class Physics
     {
+        // a wheel collider is the wheel's suspension ray, not a solid that queries hit
         static IEnumerable<Collider> Candidates(int layerMask)
         {
             foreach (var c in Engine.FindAll<Collider>())
-                if (c.enabled && (layerMask & 1 << c.gameObject.layer) != 0) yield return c;
+                if (c.enabled && !(c is WheelCollider) && (layerMask & 1 << c.gameObject.layer) != 0) yield return c;
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
@@ -180,9 +181,9 @@ namespace UnityEngine.AI
             if (!enabled || !destination.HasValue) return;
             Vector3 to = destination.Value - transform.position;
             float distance = to.magnitude;
-            if (distance < 1e-4f) { velocity = Vector3.zero; return; }
+            if (distance <= speed * dt) { transform.position = destination.Value; velocity = Vector3.zero; return; }
             velocity = to / distance * speed;
-            transform.position += to / distance * Math.Min(speed * dt, distance);
+            transform.position += to / distance * (speed * dt);
             var flat = new Vector3(to.x, 0f, to.z);
             if (updateRotation && flat.sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(flat);
         }
