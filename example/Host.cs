@@ -41,8 +41,8 @@ public static class Host
     {
         var a = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (a.Length == 0) return;
-        // a scene asked for loads, and shows a frame, before the player can touch it
-        if (a[0] != "wait" && Engine.ScenePending) Engine.Frame();
+        // a scene asked for loads, and shows a frame, before the player can touch it; show and wait only look and let time pass
+        if (a[0] != "wait" && a[0] != "show" && Engine.ScenePending) Engine.Frame();
         Action input = null;
         try
         {

@@ -67,7 +67,7 @@ public class MenuTests
         Game.Run("click Play");
         Assert.Equal(20, PlayerPrefs.GetInt("money"));
         Assert.Equal(1, PlayerPrefs.GetInt("countTruck"));
-        Assert.NotNull(GameObject.Find("Loading"));
+        Assert.Contains("[Loading]", Game.Run("show"));
         Game.Run("wait 0.02");
         Assert.NotNull(GameController.Instance);
         Assert.Null(MenuManager.Instance);
