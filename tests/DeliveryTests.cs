@@ -26,7 +26,8 @@ public class DeliveryTests
         Game.Run("exit ContainerShip GoodPosition");
         Assert.Null(Find("Parking"));
 
-        Game.Run("enter ContainerShip GoodPosition", "click Parking", "wait 5");
+        // leaving another trigger keeps the car the good position named
+        Game.Run("enter ContainerShip GoodPosition", "exit ContainerShip Parking0", "click Parking", "wait 5");
         var ship = Find("ContainerShip").transform;
         Assert.Equal(new Vector3(150, 0, -140), ship.position);
         Assert.NotNull(Find("PlatformControls"));

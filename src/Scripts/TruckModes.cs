@@ -547,7 +547,7 @@ public class TruckModes : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        if (state == TruckModes.State.driving)
+        if (state == TruckModes.State.driving && other.transform == goodPlace)
         {
             currentCar = null;
         }

@@ -82,12 +82,12 @@ public class HumanController : MonoBehaviour
             Debug.Log("Null wp", this.gameObject);
             Debug.Break();
         }
-        return newWp.position;
+        return newWp != null ? newWp.position : transform.position;
     }
 
     void DeathHappened(Vector3 pos)
     {
-        NewDestination(true);
+        nav.SetDestination(NewDestination(true));
         fearTimer = 20f;
     }
 

@@ -201,7 +201,7 @@ public class CcClass : MonoBehaviour
         bool bool_can_show_ad = true;
         try
         {
-            bool_can_show_ad = (new System.Random().Next(0, 100) <= CcClass.ad_logic[ad_control_num][ad_logic]);
+            bool_can_show_ad = (new System.Random().Next(0, 100) < CcClass.ad_logic[ad_control_num][ad_logic]);
         }
         catch (Exception)
         {

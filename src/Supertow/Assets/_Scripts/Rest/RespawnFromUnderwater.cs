@@ -25,7 +25,7 @@ public class RespawnFromUnderwater : MonoBehaviour {
     void RespawnAtNearestWP()
     {
         int nearestIndex = 0;
-        float bestSqrDist = 10000000;
+        float bestSqrDist = float.MaxValue;
         float sqrDist;
         for (int i = 0; i < wps.Length; i++)
         {
