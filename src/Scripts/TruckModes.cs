@@ -49,7 +49,6 @@ public class TruckModes : MonoBehaviour
     public ControlValuesReq grabReq;
     public ControlValuesReq movingToTruckReq;
     public ControlValuesReq setToDefaultReq;
-    private ControlValuesReq controlValuesReqTemp;
     public GameObject[] parkingButton;
     public GameObject[] commonControls;
     public GameObject[] AfterGrabControls;
@@ -176,8 +175,8 @@ public class TruckModes : MonoBehaviour
         GameController.Instance.joyRotateCabin.SetActive(false);
         GameController.Instance.holderSlider.SetActive(false);
 
-        craneTower.localRotation = Quaternion.Euler(bodyStartRotation.x, bodyStartRotation.y, bodyStartRotation.z);
-        arm1.localRotation = Quaternion.Euler(arm1StartRotation.x, arm1StartRotation.y, arm1StartRotation.z);
+        craneTower.localRotation = Quaternion.Euler(bodyStartRotation);
+        arm1.localRotation = Quaternion.Euler(arm1StartRotation);
     }
 
     
@@ -376,9 +375,7 @@ public class TruckModes : MonoBehaviour
             case State.tryingToGrab:
 
 
-                controlValuesReqTemp = grabReq;
-
-                if (CheckReqs(controlValuesReqTemp))
+                if (CheckReqs(grabReq))
                 {
                     UIManager.Instance.grabCarButton.SetActive(true);
                 }

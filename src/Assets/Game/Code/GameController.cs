@@ -252,7 +252,7 @@ public class GameController : MonoBehaviour
         currentCar.SetActive(false);
         btnCrash.SetActive(false);
 
-        TowTruck.transform.position = new Vector3(truckPositions[numPosition].transform.position.x, truckPositions[numPosition].transform.position.y, truckPositions[numPosition].transform.position.z);
+        TowTruck.transform.position = truckPositions[numPosition].transform.position;
         TowTruck.transform.rotation = truckPositions[numPosition].transform.rotation;
         TowTruck.GetComponent<RCCCarControllerV2>().enabled = true;
         arrowObj.SetActive(true);

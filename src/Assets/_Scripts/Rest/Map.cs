@@ -51,7 +51,7 @@ public class Map : MonoBehaviour {
         ObjectOnTheMap ui = new ObjectOnTheMap();
         ui.WorldGO = _worldGO;
         ui.WorldTr = _worldGO.transform;
-        ui.MapGO = Instantiate(objOnMap) as GameObject;
+        ui.MapGO = Instantiate(objOnMap);
         ui.MapTr = ui.MapGO.GetComponent<RectTransform>();
 
         ui.MapTr.SetParent(BackGround.transform);

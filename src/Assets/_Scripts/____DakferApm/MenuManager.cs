@@ -143,8 +143,8 @@ public class MenuManager : MonoBehaviour {
     void Update()
     {
         Text_Money.text = money.ToString();
-        textCostCrane.text = (10 + 10 * countCrane).ToString(); ;
-        textCostTruck.text = (10 + 10 * countTruck).ToString(); ;
+        textCostCrane.text = (10 + 10 * countCrane).ToString();
+        textCostTruck.text = (10 + 10 * countTruck).ToString();
     }
 
     public void StartGame()
