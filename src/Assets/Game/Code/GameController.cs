@@ -215,7 +215,7 @@ public class GameController : MonoBehaviour
         indexCar = PlayerPrefs.GetInt("indexCar", 0);
 
         currentCar = Instantiate(cars[indexCar], inTruckPlace);
-        currentCar.transform.localPosition = new Vector3(0, 0, 0);
+        currentCar.transform.localPosition = Vector3.zero;
 
         parking[numPosition].SetActive(true);
 

@@ -26,7 +26,7 @@ public class hook : MonoBehaviour {
         if (coll.CompareTag("Container"))
         {
             coll.gameObject.transform.parent = transform;
-            coll.gameObject.transform.localPosition = new Vector3(0, 0, 0);
+            coll.gameObject.transform.localPosition = Vector3.zero;
 
             GameController.Instance.autoTriggers[GameController.Instance.numPosition].SetActive(true);
         }

@@ -8,10 +8,10 @@ public class CarCrasher : MonoBehaviour
         {
             gameObject.transform.parent = col.transform;
             gameObject.transform.localScale = new Vector3(0.4166667f, 0.5666667f, 0.25f);
-            gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
+            gameObject.transform.localPosition = Vector3.zero;
             gameObject.GetComponent<BoxCollider>().enabled = true;
             gameObject.GetComponent<Rigidbody>().isKinematic = false;
-            gameObject.transform.localRotation = new Quaternion(0f, 0f, 0f, 1f);
+            gameObject.transform.localRotation = Quaternion.identity;
             col.gameObject.GetComponent<MeshRenderer>().enabled = false;
             UIManager.Instance.btChangeDrive();
             GameController.Instance.btnCrash.SetActive(true);
