@@ -35,7 +35,7 @@ public class Car : MonoBehaviour
 	public bool spawncop;
 	public float tt;
 
-	float[] RDLs = new float[]{4, 8, 6};
+	float[] RemainingDistanceLimits = new float[]{4, 8, 6};
 
 	float RemainingDistanceLimit;
 
@@ -54,18 +54,18 @@ public class Car : MonoBehaviour
 		}
 
 		if (botType == BotType.Civil) {
-			RemainingDistanceLimit = RDLs [0];
+			RemainingDistanceLimit = RemainingDistanceLimits [0];
 			agent.acceleration = 40;
 		} 
 		else if (botType == BotType.Criminal) {
-			RemainingDistanceLimit = RDLs [1];
+			RemainingDistanceLimit = RemainingDistanceLimits [1];
 			agent.acceleration = 80;
 			agent.angularSpeed = 200;
 			agent.speed = 20;
 		}
 
 		else if (botType == BotType.Police) {
-			RemainingDistanceLimit = RDLs [2];
+			RemainingDistanceLimit = RemainingDistanceLimits [2];
 			agent.acceleration = 100;
 			agent.angularSpeed = 180;
 			agent.speed = 14;

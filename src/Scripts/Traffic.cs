@@ -63,21 +63,21 @@ public class Traffic : MonoBehaviour
 
         while (doesNotSpawnedYet)
         {
-            int tempR = Random.Range(0, wp.Length);
+            int wpIndex = Random.Range(0, wp.Length);
             infinityBreaker++;
 
            
 
-            var posVectorNPC = new Vector2((CamTrans.position - wp[tempR].transform.position).x, (CamTrans.position - wp[tempR].transform.position).z);
+            var posVectorNPC = new Vector2((CamTrans.position - wp[wpIndex].transform.position).x, (CamTrans.position - wp[wpIndex].transform.position).z);
 
             if (posVectorNPC.sqrMagnitude < 50000f)
             {
                 if (posVectorNPC.sqrMagnitude > 4000f)
                 {
-                    if (Vector3.Dot((wp[tempR].transform.position - CamTrans.position).normalized, CamTrans.forward) < 0.7f)
+                    if (Vector3.Dot((wp[wpIndex].transform.position - CamTrans.position).normalized, CamTrans.forward) < 0.7f)
                     {
-                        NPC = Instantiate(CriminalPrefab[Random.Range(0,CriminalPrefab.Length)], wp[tempR].transform.position, Quaternion.identity);
-                        NPC.GetComponent<Car>().current_wp = wp[tempR].transform;
+                        NPC = Instantiate(CriminalPrefab[Random.Range(0,CriminalPrefab.Length)], wp[wpIndex].transform.position, Quaternion.identity);
+                        NPC.GetComponent<Car>().current_wp = wp[wpIndex].transform;
                         NPC.GetComponent<Car>().botType = Car.BotType.Civil;
                         NPC.name = "CarBotCivil";
                         NPC.tag = "CanDamage";

@@ -468,22 +468,22 @@ public class GameController : MonoBehaviour
         if (showTimer > 1.0f)
         {
             showTimer -= 1.0f;
-            string randomString = string.Empty;
+            string timersText = string.Empty;
             for (int i = 0; i < carsInside.Count; i++)
             {
                 int seconds = (int)(Time.time - carsInside[i].grabTime);
 
                 if (seconds % 60 < 10)
                 {
-                    randomString = randomString + seconds / 60 + ":0" + seconds % 60;
+                    timersText = timersText + seconds / 60 + ":0" + seconds % 60;
                 }
                 else
                 {
-                    randomString = randomString + seconds / 60 + ":" + seconds % 60;
+                    timersText = timersText + seconds / 60 + ":" + seconds % 60;
                 }
-                randomString += "  ";
+                timersText += "  ";
             }
-            timerText.text = randomString;
+            timerText.text = timersText;
         }
     }
 

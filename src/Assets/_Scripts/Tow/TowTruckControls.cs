@@ -26,10 +26,10 @@ public class TowTruckControls : MonoBehaviour
 
 	void Start () 
 	{
-        int i = GameController.Instance.TowTruckIndex;
-        for(this.i = 0; this.i < controlableParts.Length; this.i++)
+        int truckIndex = GameController.Instance.TowTruckIndex;
+        for(i = 0; i < controlableParts.Length; i++)
         {
-            controlableParts[this.i].speedMultiplier *= (4 + PlayerPrefs.GetInt("vehicle_" + i + "_upgrade_3", 1)) * 0.2f;
+            controlableParts[i].speedMultiplier *= (4 + PlayerPrefs.GetInt("vehicle_" + truckIndex + "_upgrade_3", 1)) * 0.2f;
         }
     }
 	

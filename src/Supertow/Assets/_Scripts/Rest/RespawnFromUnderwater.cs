@@ -6,12 +6,12 @@ public class RespawnFromUnderwater : MonoBehaviour {
     private float WaterHeight = 43.5f;
 
 	void Start () {
-        WP[] PointWorld = FindObjectsOfType<WP>();
+        WP[] worldWaypoints = FindObjectsOfType<WP>();
 
-        wps = new Transform[PointWorld.Length];
-        for (int i = 0; i < PointWorld.Length; i++)
+        wps = new Transform[worldWaypoints.Length];
+        for (int i = 0; i < worldWaypoints.Length; i++)
         {
-            wps[i] = PointWorld[i].transform;
+            wps[i] = worldWaypoints[i].transform;
         }
     }
 
